@@ -2241,19 +2241,18 @@ namespace GearsProduction
                     // time and msg stays empty.
                     if (dt2.Rows.Count > 1)
                     {
+                        // When the submit returns messages, sp_GenerateSO runs once more with
+                        // factor -1 to reverse the generated order, once whatever the number of
+                        // message rows. Only the submit rows' Msg text is added to the result.
+                        query = "EXECUTE sp_GenerateSO'" +
+                        SqlText(gp._DocNo) + "'" + "," + "'" +
+                        SqlText(gp._UserId) + "'" + ",'-1','" +
+                        SqlText(gp._TransType) +
+                         "'";
+
+                        DataTable dtdt = Gears.RetriveData2(query, gp._Connection);
                         foreach (DataRow dr in dt2.Rows)
                         {
-                            // For each message row from the submit, sp_GenerateSO runs again with
-                            // factor -1. The call sits inside the loop, so it runs once per
-                            // message row: three rows mean three calls. Only the submit row's Msg
-                            // text is added to the result.
-                            query = "EXECUTE sp_GenerateSO'" +
-                            SqlText(gp._DocNo) + "'" + "," + "'" +
-                            SqlText(gp._UserId) + "'" + ",'-1','" +
-                            SqlText(gp._TransType) +
-                             "'";
-
-                            DataTable dtdt = Gears.RetriveData2(query, gp._Connection);
                             msg = msg + dr["Msg"].ToString() + System.Environment.NewLine;
                         }
 
@@ -2743,11 +2742,9 @@ namespace GearsProduction
                 {
                     foreach (DataRow dr in dt.Rows)
                     {
-                        // An empty or DBNull first column still adds a line break, so such a row
-                        // makes the result non-empty. Two blank rows give a string of two
-                        // newlines, which a caller testing for an empty string will treat as a
-                        // message.
-                        msg = msg + (string.IsNullOrEmpty(dr[0].ToString()) ? "" : dr[0].ToString()) + System.Environment.NewLine;
+                        // An empty or DBNull first column adds nothing, so blank rows alone
+                        // leave the result empty.
+                        msg = msg + (string.IsNullOrEmpty(dr[0].ToString()) ? "" : dr[0].ToString() + System.Environment.NewLine);
                     }
                 }
             }
@@ -2806,7 +2803,7 @@ namespace GearsProduction
                 {
                     foreach (DataRow dr in dt.Rows)
                     {
-                        msg = msg + (string.IsNullOrEmpty(dr[0].ToString()) ? "" : dr[0].ToString()) + System.Environment.NewLine;
+                        msg = msg + (string.IsNullOrEmpty(dr[0].ToString()) ? "" : dr[0].ToString() + System.Environment.NewLine);
                     }
                 }
             }
@@ -2865,7 +2862,7 @@ namespace GearsProduction
                 {
                     foreach (DataRow dr in dt.Rows)
                     {
-                        msg = msg + (string.IsNullOrEmpty(dr[0].ToString()) ? "" : dr[0].ToString()) + System.Environment.NewLine;
+                        msg = msg + (string.IsNullOrEmpty(dr[0].ToString()) ? "" : dr[0].ToString() + System.Environment.NewLine);
                     }
                 }
             }
@@ -2924,7 +2921,7 @@ namespace GearsProduction
                 {
                     foreach (DataRow dr in dt.Rows)
                     {
-                        msg = msg + (string.IsNullOrEmpty(dr[0].ToString()) ? "" : dr[0].ToString()) + System.Environment.NewLine;
+                        msg = msg + (string.IsNullOrEmpty(dr[0].ToString()) ? "" : dr[0].ToString() + System.Environment.NewLine);
                     }
                 }
             }
@@ -2984,7 +2981,7 @@ namespace GearsProduction
                 {
                     foreach (DataRow dr in dt.Rows)
                     {
-                        msg = msg + (string.IsNullOrEmpty(dr[0].ToString()) ? "" : dr[0].ToString()) + System.Environment.NewLine;
+                        msg = msg + (string.IsNullOrEmpty(dr[0].ToString()) ? "" : dr[0].ToString() + System.Environment.NewLine);
                     }
                 }
             }
@@ -2993,8 +2990,8 @@ namespace GearsProduction
         }
 
         /// <summary>
-        /// Posts ledger entries for a DIS-out through sp_GLentryDISOut. Any returned row, even a
-        /// blank one, makes the result non-empty.
+        /// Posts ledger entries for a DIS-out through sp_GLentryDISOut. Every returned row with a
+        /// non-blank first column becomes a line; blank rows add nothing.
         /// </summary>
         public static string DISOut_Post(GearsParameter gp)
         {
@@ -3043,7 +3040,7 @@ namespace GearsProduction
                 {
                     foreach (DataRow dr in dt.Rows)
                     {
-                        msg = msg + (string.IsNullOrEmpty(dr[0].ToString()) ? "" : dr[0].ToString()) + System.Environment.NewLine;
+                        msg = msg + (string.IsNullOrEmpty(dr[0].ToString()) ? "" : dr[0].ToString() + System.Environment.NewLine);
                     }
                 }
             }
@@ -3099,7 +3096,7 @@ namespace GearsProduction
 
         /// <summary>
         /// Submits a material order. sp_submit_MaterialOrder runs only after the field checks and
-        /// an empty result from the validate call below.
+        /// an empty result from MaterialOrder_Validate.
         /// </summary>
         public static string MaterialOrder_Submit(GearsParameter gp)
         {
@@ -3131,7 +3128,7 @@ namespace GearsProduction
 
             if (string.IsNullOrEmpty(msg))
             {
-                msg = MaterialPlanning_Validate(gp);
+                msg = MaterialOrder_Validate(gp);
             }
 
             if (string.IsNullOrEmpty(msg))
