@@ -2250,7 +2250,7 @@ namespace GearsProduction
                         SqlText(gp._TransType) +
                          "'";
 
-                        DataTable dtdt = Gears.RetriveData2(query, gp._Connection);
+                        Gears.RetriveData2(query, gp._Connection);
                         foreach (DataRow dr in dt2.Rows)
                         {
                             msg = msg + dr["Msg"].ToString() + System.Environment.NewLine;
